@@ -32,11 +32,13 @@ public static class Generic<TDieData> where TDieData : IDieData, new()
 
         int maxRow = dies.Max(d => d.Row);
         int maxCol = dies.Max(d => d.Col);
+        int minRow = dies.Min(d => d.Row);
+        int minCol = dies.Min(d => d.Col);
 
-        // Integer midpoint of the 1-based row range, as a 0-based index: maxRow 5 gives 2, maxRow
-        // 4 gives 1, so even counts lean toward the top.
-        int centerRow = (maxRow + 1) / 2 - 1;
-        int centerCol = (maxCol + 1) / 2 - 1;
+        // Integer midpoint of the 1-based row range the dies span, as a 0-based index: rows 1 to
+        // 5 give 2, rows 1 to 4 give 1, so even counts lean toward the top.
+        int centerRow = (minRow + maxRow) / 2 - 1;
+        int centerCol = (minCol + maxCol) / 2 - 1;
 
         foreach (var die in dies)
         {

@@ -31,5 +31,55 @@ namespace Mapping.Core.Tests
             Assert.Equal((2, 0), (right.X, right.Y));
             Assert.All(dies, d => Assert.Equal("W", d.BinCode));
         }
+
+        [Fact]
+        public void BuildingMap_WithoutCircleKeepsAnOddGridAndFlagsTheOutsideDies()
+        {
+            // 60 / 10 gives 6 columns and rows, cut to 5; the clearance puts the corners outside.
+            var dies = Generic<TestDie>.BuildingMap(Layout(OriginLocation.TopLeft, 60, 5), isCircle: false);
+
+            Assert.Equal(25, dies.Count);
+            var corner = dies.Single(d => d.Row == 1 && d.Col == 1);
+            Assert.False(corner.IsValid);
+            Assert.False(corner.IsInsideWafer);
+            Assert.Equal("F", corner.BinCode);
+            var middle = dies.Single(d => d.Row == 3 && d.Col == 3);
+            Assert.True(middle.IsValid && middle.IsInsideWafer);
+            Assert.Equal("W", middle.BinCode);
+        }
+
+        [Theory]
+        [InlineData(OriginLocation.Center, -1, 2)]
+        [InlineData(OriginLocation.TopLeft, 1, 0)]
+        [InlineData(OriginLocation.TopRight, -3, 0)]
+        [InlineData(OriginLocation.BottomLeft, 1, -4)]
+        [InlineData(OriginLocation.BottomRight, -3, -4)]
+        public void BuildingMap_SetsXYForTheOrigin(OriginLocation origin, int x, int y)
+        {
+            var die = Generic<TestDie>.BuildingMap(Layout(origin), isCircle: false).Single(d => d.Row == 1 && d.Col == 2);
+
+            Assert.Equal((x, y), (die.X, die.Y));
+        }
+
+        [Fact]
+        public void BuildingMap_CentreStaysOnTheMiddleDieWhenTheClearanceDropsTheOuterRing()
+        {
+            // A limit radius of 19 keeps only the 3 x 3 block around the wafer centre.
+            var dies = Generic<TestDie>.BuildingMap(Layout(OriginLocation.Center, edgeClearance: 6));
+
+            Assert.Equal(9, dies.Count);
+            var middle = dies.Single(d => d.Row == 3 && d.Col == 3);
+            Assert.Equal((0, 0), (middle.X, middle.Y));
+        }
+
+        [Fact]
+        public void BuildingMap_ZeroPitchGivesNoDies()
+        {
+            var layout = Layout(OriginLocation.Center);
+            layout.DieWidth = 0;
+            layout.DieHeight = 0;
+
+            Assert.Empty(Generic<TestDie>.BuildingMap(layout));
+        }
     }
 }
