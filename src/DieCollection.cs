@@ -25,6 +25,8 @@ namespace Mapping.Core
         public DieCollection(IEnumerable<Die<TData>> dies, SortMode sortMode = SortMode.ZDirection)
         {
             if (dies == null) throw new ArgumentNullException(nameof(dies));
+            // Enumerated once, so a deferred query gives both containers the same Die instances.
+            dies = dies.ToList();
 
             // ToDictionary throws ArgumentException if two dies share the same (X, Y), so
             // coordinates must be unique.

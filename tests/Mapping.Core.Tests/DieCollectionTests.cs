@@ -96,6 +96,18 @@ namespace Mapping.Core.Tests
         }
 
         [Fact]
+        public void BuiltFromAQuery_CursorAndLookupShareTheSameDies()
+        {
+            var points = new[] { (X: 0, Y: 0), (X: 1, Y: 0), (X: 0, Y: 1), (X: 1, Y: 1), (X: 2, Y: 1) };
+            var dies = new DieCollection<string>(points.Select(p => new Die<string>(p.X, p.Y, "d")), SortMode.ZDirection);
+            dies.MoveNext();
+
+            Assert.True(dies.SetCursor(0, 0));
+            dies.Current.Data = "changed";
+            Assert.Equal("changed", dies[0, 0]);
+        }
+
+        [Fact]
         public void EmptyCollectionHasNoCurrentAndCannotMove()
         {
             var dies = new DieCollection<string>(new List<Die<string>>());
