@@ -1,5 +1,6 @@
 using System.Linq;
 using Mapping.Core.Maths;
+using Mapping.Example;
 using Xunit;
 
 namespace Mapping.Core.Tests
@@ -19,7 +20,7 @@ namespace Mapping.Core.Tests
         [Fact]
         public void BuildingMap_CircleKeepsDiesInsideAndCentresTheMiddleDie()
         {
-            var dies = Generic<TestDie>.BuildingMap(Layout(OriginLocation.Center));
+            var dies = Generic<DieData>.BuildingMap(Layout(OriginLocation.Center));
 
             Assert.Equal(21, dies.Count);
             Assert.DoesNotContain(dies, d => d.Row == 1 && d.Col == 1);
@@ -36,7 +37,7 @@ namespace Mapping.Core.Tests
         public void BuildingMap_WithoutCircleKeepsAnOddGridAndFlagsTheOutsideDies()
         {
             // 60 / 10 gives 6 columns and rows, cut to 5; the clearance puts the corners outside.
-            var dies = Generic<TestDie>.BuildingMap(Layout(OriginLocation.TopLeft, 60, 5), isCircle: false);
+            var dies = Generic<DieData>.BuildingMap(Layout(OriginLocation.TopLeft, 60, 5), isCircle: false);
 
             Assert.Equal(25, dies.Count);
             var corner = dies.Single(d => d.Row == 1 && d.Col == 1);
@@ -56,7 +57,7 @@ namespace Mapping.Core.Tests
         [InlineData(OriginLocation.BottomRight, -3, -4)]
         public void BuildingMap_SetsXYForTheOrigin(OriginLocation origin, int x, int y)
         {
-            var die = Generic<TestDie>.BuildingMap(Layout(origin), isCircle: false).Single(d => d.Row == 1 && d.Col == 2);
+            var die = Generic<DieData>.BuildingMap(Layout(origin), isCircle: false).Single(d => d.Row == 1 && d.Col == 2);
 
             Assert.Equal((x, y), (die.X, die.Y));
         }
@@ -65,7 +66,7 @@ namespace Mapping.Core.Tests
         public void BuildingMap_CentreStaysOnTheMiddleDieWhenTheClearanceDropsTheOuterRing()
         {
             // A limit radius of 19 keeps only the 3 x 3 block around the wafer centre.
-            var dies = Generic<TestDie>.BuildingMap(Layout(OriginLocation.Center, edgeClearance: 6));
+            var dies = Generic<DieData>.BuildingMap(Layout(OriginLocation.Center, edgeClearance: 6));
 
             Assert.Equal(9, dies.Count);
             var middle = dies.Single(d => d.Row == 3 && d.Col == 3);
@@ -79,7 +80,7 @@ namespace Mapping.Core.Tests
             layout.DieWidth = 0;
             layout.DieHeight = 0;
 
-            Assert.Empty(Generic<TestDie>.BuildingMap(layout));
+            Assert.Empty(Generic<DieData>.BuildingMap(layout));
         }
     }
 }

@@ -1,8 +1,11 @@
 using Mapping.Abstractions.Interfaces;
 
-namespace Mapping.Core.Tests
+namespace Mapping.Example
 {
-    public class TestDie : IDieData
+    /// <summary>
+    /// 调用方的 die 数据
+    /// </summary>
+    public class DieData : IDieData
     {
         public int Row { get; set; }
         public int Col { get; set; }
