@@ -43,31 +43,31 @@ public static class Generic<TDieData> where TDieData : IDieData, new()
         foreach (var die in dies)
         {
             var indexCol = die.Col - 1;
-            var indedRow = die.Row - 1;
+            var indexRow = die.Row - 1;
             switch (origin)
             {
                 case OriginLocation.Center:
                     die.X = (indexCol - centerCol);
                     // Y is negated so rows above the centre come out positive; X is not flipped.
-                    die.Y = -(indedRow - centerRow);
+                    die.Y = -(indexRow - centerRow);
                     break;
                 case OriginLocation.TopLeft:
                     die.X = (indexCol);
-                    die.Y = (indedRow);
+                    die.Y = (indexRow);
                     break;
                 case OriginLocation.TopRight:
                     // Right-hand origins count columns back from maxCol, so the last column is 0
                     // and others are negative: maxCol 5, Col 3 gives X = -2.
                     die.X = -((maxCol - 1) - indexCol);
-                    die.Y = (indedRow);
+                    die.Y = (indexRow);
                     break;
                 case OriginLocation.BottomLeft:
                     die.X = (indexCol);
-                    die.Y = -((maxRow - 1) - indedRow);
+                    die.Y = -((maxRow - 1) - indexRow);
                     break;
                 case OriginLocation.BottomRight:
                     die.X = -((maxCol - 1) - indexCol);
-                    die.Y = -((maxRow - 1) - indedRow);
+                    die.Y = -((maxRow - 1) - indexRow);
                     break;
             }
         }
