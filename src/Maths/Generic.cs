@@ -9,8 +9,7 @@ public static class Generic<TDieData> where TDieData : IDieData, new()
 {
     public static IList<TDieData> BuildingMap(MapLayout MapLayout, bool isCircle = true)
     {
-        var dies = new List<TDieData>();
-        dies = GenerateTopLeftOriginMapping(
+        var dies = GenerateTopLeftOriginMapping(
             dieHeight: MapLayout.DieHeight,
             dieWidth: MapLayout.DieWidth,
             diameter: MapLayout.Diameter,
