@@ -46,22 +46,22 @@ public static class Generic<TDieData> where TDieData : IDieData, new()
             switch (origin)
             {
                 case OriginLocation.Center:
-                    die.X = (indexCol - centerCol);
+                    die.X = indexCol - centerCol;
                     // Y is negated so rows above the centre come out positive; X is not flipped.
                     die.Y = -(indexRow - centerRow);
                     break;
                 case OriginLocation.TopLeft:
-                    die.X = (indexCol);
-                    die.Y = (indexRow);
+                    die.X = indexCol;
+                    die.Y = indexRow;
                     break;
                 case OriginLocation.TopRight:
                     // Right-hand origins count columns back from maxCol, so the last column is 0
                     // and others are negative: maxCol 5, Col 3 gives X = -2.
                     die.X = -((maxCol - 1) - indexCol);
-                    die.Y = (indexRow);
+                    die.Y = indexRow;
                     break;
                 case OriginLocation.BottomLeft:
-                    die.X = (indexCol);
+                    die.X = indexCol;
                     die.Y = -((maxRow - 1) - indexRow);
                     break;
                 case OriginLocation.BottomRight:
