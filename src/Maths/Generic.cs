@@ -51,17 +51,17 @@ public static class Generic<TDieData> where TDieData : IDieData, new()
                     die.Y = -(indexRow - centerRow);
                     break;
                 case OriginLocation.TopLeft:
-                    die.X = indexCol;
-                    die.Y = indexRow;
+                    die.X = indexCol - (minCol - 1);
+                    die.Y = indexRow - (minRow - 1);
                     break;
                 case OriginLocation.TopRight:
                     // Right-hand origins count columns back from maxCol, so the last column is 0
                     // and others are negative: maxCol 5, Col 3 gives X = -2.
                     die.X = -((maxCol - 1) - indexCol);
-                    die.Y = indexRow;
+                    die.Y = indexRow - (minRow - 1);
                     break;
                 case OriginLocation.BottomLeft:
-                    die.X = indexCol;
+                    die.X = indexCol - (minCol - 1);
                     die.Y = -((maxRow - 1) - indexRow);
                     break;
                 case OriginLocation.BottomRight:

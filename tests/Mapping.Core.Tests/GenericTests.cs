@@ -62,15 +62,19 @@ namespace Mapping.Core.Tests
             Assert.Equal((x, y), (die.X, die.Y));
         }
 
-        [Fact]
-        public void BuildingMap_CentreStaysOnTheMiddleDieWhenTheClearanceDropsTheOuterRing()
+        [Theory]
+        [InlineData(OriginLocation.Center, 3, 3)]
+        [InlineData(OriginLocation.TopLeft, 2, 2)]
+        [InlineData(OriginLocation.TopRight, 2, 4)]
+        [InlineData(OriginLocation.BottomLeft, 4, 2)]
+        public void BuildingMap_OriginStaysOnItsDieWhenTheClearanceDropsTheOuterRing(OriginLocation origin, int row, int col)
         {
             // A limit radius of 19 keeps only the 3 x 3 block around the wafer centre.
-            var dies = Generic<DieData>.BuildingMap(Layout(OriginLocation.Center, edgeClearance: 6));
+            var dies = Generic<DieData>.BuildingMap(Layout(origin, edgeClearance: 6));
 
             Assert.Equal(9, dies.Count);
-            var middle = dies.Single(d => d.Row == 3 && d.Col == 3);
-            Assert.Equal((0, 0), (middle.X, middle.Y));
+            var originDie = dies.Single(d => d.Row == row && d.Col == col);
+            Assert.Equal((0, 0), (originDie.X, originDie.Y));
         }
 
         [Fact]
