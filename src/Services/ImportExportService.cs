@@ -154,9 +154,10 @@ namespace Mapping.Core.Services
                     result.FileSize = new FileInfo(result.FilePath).Length;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 result.Success = false;
+                result.Errors.Add($"导出过程中发生错误: {ex.Message}");
             }
 
             return result;
