@@ -110,7 +110,17 @@ namespace Mapping.Core.Services
                     var assembly = Assembly.LoadFrom(file);
                     
                     // 查找实现了IPlugin接口的类型
-                    var pluginTypes = assembly.GetTypes()
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException ex)
+                    {
+                        // 部分类型加载失败时，仍检查已加载的类型
+                        types = ex.Types.Where(t => t != null).ToArray();
+                    }
+                    var pluginTypes = types
                         .Where(t => typeof(IPlugin).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract);
 
                     foreach (var type in pluginTypes)
